@@ -46,9 +46,7 @@ namespace Logger
                 this.sourceFile = callStack.GetFileName();
                 this.sourceLine = callStack.GetFileLineNumber();
                 this.threadID = Thread.CurrentThread.Name;
-                // Stores the context ID, not an operating system process ID, under the name
-                // processID.
-                this.processID = Thread.CurrentContext.ContextID;
+                this.processID = Process.GetCurrentProcess().Id;
             }
         }
 
@@ -92,10 +90,10 @@ namespace Logger
                     return recordInfo;
                 } else {                    // a simple entry
                     string recordInfo = "";
-                    // Appends milliseconds after the default time text, e.g. 3 ms gives ".3", not
-                    // ".003".
+                    // Appends milliseconds as three digits after the default time text, e.g. 3 ms
+                    // gives ".003".
                     recordInfo = "[" + timeStamp.ToString() + "." + 
-                        timeStamp.Millisecond + "] " + message + newline;
+                        timeStamp.Millisecond.ToString("000") + "] " + message + newline;
                     return recordInfo;
                 }
             }            

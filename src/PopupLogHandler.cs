@@ -19,6 +19,7 @@ namespace Logger
         public override bool Publish(LogRecord record) {
             if (CurrentLevel == LOG_LEVEL.OFF) return true; // Nothing to do here
             if (record.Level < CurrentLevel) return true;
+            record.SequenceNumber = sequenceNumber++;
             MessageBox.Show(record.FormattedMessage);
             return true;
         }

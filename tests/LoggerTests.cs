@@ -146,9 +146,13 @@ namespace Logger.Tests
                 Assert.Equal(0, closed);
                 Assert.True(handler.Publish(new LogRecord(LOG_LEVEL.WARNING, "popup", "at", false, false)));
                 Assert.Equal(1, closed);
+                LogRecord second = new LogRecord(LOG_LEVEL.ERROR, "popup", "above", false, false);
+                Assert.True(handler.Publish(second));
+                Assert.Equal(2, closed);
+                Assert.Equal(1, second.SequenceNumber);
                 handler.CurrentLevel = LOG_LEVEL.OFF;
                 Assert.True(handler.Publish(new LogRecord(LOG_LEVEL.OFF, "popup", "off", false, false)));
-                Assert.Equal(1, closed);
+                Assert.Equal(2, closed);
             } finally {
                 timer.Dispose();
             }

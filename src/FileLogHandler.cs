@@ -110,8 +110,7 @@ namespace Logger{
                 }
             }
             try {
-                String line = record.FormattedMessage;
-                synch_writer.Write(line);
+                synch_writer.Write(record.FormattedMessage);
                 synch_writer.Flush();
             } catch (IOException) { return false; }
 

@@ -89,12 +89,10 @@ namespace Logger
                     recordInfo += newline + "Message: " + message + newline;
                     return recordInfo;
                 } else {                    // a simple entry
-                    string recordInfo = "";
                     // Appends milliseconds as three digits after the default time text, e.g. 3 ms
                     // gives ".003".
-                    recordInfo = "[" + timeStamp.ToString() + "." + 
+                    return "[" + timeStamp.ToString() + "." + 
                         timeStamp.Millisecond.ToString("000") + "] " + message + newline;
-                    return recordInfo;
                 }
             }            
         }
